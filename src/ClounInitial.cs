@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ClounInitial : MonoBehaviour {
+
+	void Start () {
+		rigidbody2D.AddForce(-Vector2.right * 45);	
+	}
+
+	void Update () {	
+	}
+}
