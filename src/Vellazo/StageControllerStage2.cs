@@ -96,7 +96,7 @@ namespace Vellazo
         void PlayGame() {
 
             if (cloudInitialPosition != null) {
-                CreatorClouds();
+                CloundInitial();
             }
             stageViewController.isVisibleMessage(false, null);
             InvokeRepeating("CreatorBalls", timeBall, timeBall);
