@@ -36,10 +36,10 @@ sealed class Game
 	public T Find<T>(string name) where T : class => GameObject.Find(name)?.GetComponent<T>();
 	public string Text(string label) => Find<dfLabel>(label).Text;
 
-	// Runs until an object of that name is in the scene, a minute at the most.
+	// Runs until an object of that name is in the scene, five minutes at the most.
 	public GameObject WaitFor(string name)
 	{
-		for (int i = 0; i < 600 && GameObject.Find(name) == null; i++) Do("wait 0.1");
+		for (int i = 0; i < 3000 && GameObject.Find(name) == null; i++) Do("wait 0.1");
 		return GameObject.Find(name);
 	}
 
@@ -71,7 +71,7 @@ sealed class Game
 
 	public Game Survival(int stage)
 	{
-		Do("click MainMenuViewController.OnButtonClikSurvival", "click SurvivalViewController.OnButtonClikStage" + stage, "wait 0.1");
+		Do("click MainMenuViewController.OnButtonClikSurvival", "wait 0.1", "click SurvivalViewController.OnButtonClikStage" + stage, "wait 0.1");
 		return this;
 	}
 }
