@@ -18,5 +18,6 @@ public class HostTests
 		Assert.Contains("  PanelGameOver: \n", output);
 		Assert.Contains("GA: StoryLose: Balls Capture 1 Stage1 Difficulty Normal\n", output);
 		Assert.Contains("Ads: interstitial YOUR_INTERSTITIAL_AD_UNIT_ID shown\n", output);
+		Assert.Equal(1, game.Saved.ballsCapturedStory);
 	}
 }

@@ -9,16 +9,9 @@ namespace GoogleMobileAds.Api
 	public class AdSize
 	{
 		public static readonly AdSize Banner = new AdSize(320, 50);
-		public static readonly AdSize SmartBanner = new AdSize(-1, -2);
+		public static readonly AdSize SmartBanner = new AdSize(0, 0);
 
-		public int Width { get; }
-		public int Height { get; }
-
-		public AdSize(int width, int height)
-		{
-			Width = width;
-			Height = height;
-		}
+		public AdSize(int width, int height) { }
 	}
 
 	public class AdRequest
