@@ -21,6 +21,7 @@ public class StageTests
 		game.WaitFor("Ball(Clone)");
 		string output = game.Do("tap Ball(Clone)", "screen");
 		Assert.Contains("  LabelScore: 1 \n", output);
+		Assert.Contains("  ProgressBarScore: 0.5\n", output);
 		Assert.Contains("  playing: SoundBalls\n", output);
 		Assert.NotNull(GameObject.Find("EffectBall(Clone)"));
 		Assert.Equal(1, game.User.ballsCapturedStory);
@@ -57,6 +58,7 @@ public class StageTests
 		game.User.maxBallsCapturedStage3 = 3;
 		game.WaitFor("Ball(Clone)");
 		game.Do("tap Ball(Clone)");
+		Assert.Equal(1, game.Find<dfProgressBar>("ProgressBarScore").Value);
 		Assert.Equal("Game Complete", game.Text("LabelMessage"));
 		Assert.Contains("scene: FinGame", game.Do("wait 2.1"));
 	}

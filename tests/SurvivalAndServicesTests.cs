@@ -27,6 +27,11 @@ public class SurvivalAndServicesTests
 		Assert.Contains("Ads: interstitial YOUR_INTERSTITIAL_AD_UNIT_ID shown\n", output);
 		Assert.Equal(1, Best(game, stage));
 		Assert.Equal(1, game.Platform.Leaderboards[board]);
+
+		game.Do("click StageControllerStage" + stage + "Survival.RetryGame");
+		game.WaitFor("Ball(Clone)");
+		game.Do("tap Ball(Clone)");
+		Assert.Equal(1, game.Find<dfProgressBar>("ProgressBarScore").Value);
 	}
 
 	// A survival best score is kept only when beaten, and sent only when signed in.
