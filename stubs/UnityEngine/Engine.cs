@@ -118,7 +118,7 @@ namespace UnityEngine
 
 		static void EndFrame()
 		{
-			foreach (var g in destroying.ToArray()) g.isDestroyed = true;
+			foreach (var g in destroying) g.isDestroyed = true;
 			destroying.Clear();
 			if (loading != null)
 			{

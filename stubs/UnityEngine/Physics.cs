@@ -84,7 +84,7 @@ namespace UnityEngine
 		// Moves the bodies, then sends OnTriggerEnter2D / OnTriggerExit2D to both sides of a pair that starts or stops overlapping.
 		internal static void Step(float dt)
 		{
-			foreach (var g in Engine.objects.ToArray())
+			foreach (var g in Engine.objects)
 				g.rigidbody2D?.Step(dt);
 			var colliders = Colliders();
 			var touching = new HashSet<(BoxCollider2D, BoxCollider2D)>();
