@@ -130,5 +130,10 @@ public class SurvivalAndServicesTests
 		Assert.Contains("PanelGameOver", game.Do("screen"));
 		Assert.Contains("interstitial YOUR_INTERSTITIAL_AD_UNIT_ID loaded", game.Do("wait 10"));
 		Assert.Contains("interstitial YOUR_INTERSTITIAL_AD_UNIT_ID shown", game.Do("click StageControllerStage1Survival.RetryGame", "wait 30"));
+
+		// Started in a scene without the "BannerGame" label, the ads are set up all the same, the reload timer too.
+		Engine.Reset(game.Cache);
+		AppController.GetInstance().publicityController.ShowInterstitial();
+		Assert.Contains("interstitial YOUR_INTERSTITIAL_AD_UNIT_ID loaded", game.Do("wait 60.1"));
 	}
 }

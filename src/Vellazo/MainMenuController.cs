@@ -70,7 +70,7 @@ namespace Vellazo
 				//Se envia la pared de la izquierda hacia arriba
     			wallsLeft.GetComponent<Rigidbody2D>().isKinematic = false;
 				//Se rota la bandeja de anclado y se envia hacia arriba
-			    legLeft.transform.Rotate(legLeft.transform.rotation.x,legLeft.transform.rotation.y,-90);
+			    legLeft.transform.Rotate(0,0,-90);
 			    legLeft.GetComponent<Rigidbody2D>().isKinematic = false;
 			    //Tiempo de duracion del efecto
 			    Invoke("FinAnimation",0.5f);

@@ -25,13 +25,13 @@ namespace Vellazo {
 		public static bool SaveToDisk(object obj, string objectName) {
 			try {
 				string fileName = GetFileName(objectName);
-				FileStream file = new FileStream(fileName, FileMode.Create);
-				
-				BinaryFormatter bf = new BinaryFormatter();
-				bf.Serialize(file, obj);
-				file.Flush();
-				file.Close();
-				return true;
+				using (FileStream file = new FileStream(fileName, FileMode.Create)) {
+					BinaryFormatter bf = new BinaryFormatter();
+					bf.Serialize(file, obj);
+					file.Flush();
+					file.Close();
+					return true;
+				}
 			} catch (Exception e) {
 				Debug.Log("SaveToDisk Exception: " + e);
 			}		

@@ -55,7 +55,7 @@ namespace Vellazo
 
 		public void BannerGame()
 		{
-			AdSize adSize = new AdSize((int)bannerGame.Width,(int)bannerGame.Height);
+			AdSize adSize = bannerGame != null ? new AdSize((int)bannerGame.Width,(int)bannerGame.Height) : AdSize.SmartBanner;
 			bannerViewGame = new BannerView("YOUR_GAME_BANNER_AD_UNIT_ID",AdSize.SmartBanner, AdPosition.Bottom);
 			
 			AdRequest request = new AdRequest.Builder().Build();
@@ -108,6 +108,7 @@ namespace Vellazo
 		{
 			if(interstitial != null && !interstitial.IsLoaded())
 			{
+				interstitial.Destroy();
 				Interstitial();
 			}
 			else

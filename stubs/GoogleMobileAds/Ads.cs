@@ -1,5 +1,5 @@
 // Stand-in for the Google Mobile Ads plug-in (GoogleMobileAds.Api; an ad service, not rebuilt):
-// every request, show and hide is printed instead of sent.
+// every request, show, hide and destroy is printed instead of sent.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -53,6 +53,12 @@ namespace GoogleMobileAds.Api
 		{
 			loaded = false;
 			Console.WriteLine("Ads: interstitial " + adUnitId + " shown");
+		}
+
+		public void Destroy()
+		{
+			loaded = false;
+			Console.WriteLine("Ads: interstitial " + adUnitId + " destroyed");
 		}
 	}
 }
