@@ -79,7 +79,7 @@ public class AppController : MonoBehaviour
     	}
 	}
 
-	public void AuthenticateGoogle(bool leaderboar = false, bool achievements = false)
+	public void AuthenticateGoogle(bool leaderboard = false, bool achievements = false)
 	{
 		PlayGamesPlatform.Activate();
 
@@ -92,7 +92,7 @@ public class AppController : MonoBehaviour
 					PlayerPrefs.SetInt("Authenticate",2);
 				}
 
-				if(leaderboar == true)
+				if(leaderboard == true)
 				{
 					gameanalyticsController.SendAnalytics("Ranking","RankingView");
 					((PlayGamesPlatform)Social.Active).ShowLeaderboardUI();

@@ -290,14 +290,14 @@ namespace Vellazo
 
 		void GameOver()
 		{
-			string textHard = string.Empty;
+			string difficulty = string.Empty;
 			if(user.difficultyHard){
-				textHard = "Hard";
+				difficulty = "Hard";
 			}
 			if(user.difficultyNormal){
-				textHard = "Normal";
+				difficulty = "Normal";
 			}
-			gameanalyticsController.SendAnalytics("StoryLose", "Balls Capture " + user.ballsCaptured + " Stage1 Difficulty " + textHard);
+			gameanalyticsController.SendAnalytics("StoryLose", "Balls Capture " + user.ballsCaptured + " Stage1 Difficulty " + difficulty);
 			publicityController.ShowInterstitial();
 
 			CancelInvoke("CreatorBalls");

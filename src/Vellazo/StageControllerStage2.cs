@@ -96,7 +96,7 @@ namespace Vellazo
         void PlayGame() {
 
             if (cloudInitialPosition != null) {
-                CloundInitial();
+                CloudInitial();
             }
             stageViewController.isVisibleMessage(false, null);
             InvokeRepeating("CreatorBalls", timeBall, timeBall);
@@ -105,21 +105,21 @@ namespace Vellazo
         }
 
 
-        void CloundInitial() {
+        void CloudInitial() {
             GameObject cloud = (GameObject)Instantiate(cloudInitial, cloudInitialPosition.transform.position, Quaternion.identity);
             cloudList.Add(cloud);
         }
 
         void Update()  {
             if (Input.GetMouseButtonDown(0) == true && gameOver == false) {
-                RaycastHit2D[] hit = Physics2D.RaycastAll(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
+                RaycastHit2D[] hits = Physics2D.RaycastAll(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
 
-                if (hit.Length > 1) {
+                if (hits.Length > 1) {
                     return;
                 }
                 
-                for (int i = 0; i < hit.Length; i ++) {
-                    RaycastHit2D hitObject = hit[i];
+                for (int i = 0; i < hits.Length; i ++) {
+                    RaycastHit2D hitObject = hits[i];
                     if (hitObject.collider != null) {
                         if (hitObject.collider.gameObject.layer == 8) {
 
@@ -312,14 +312,14 @@ namespace Vellazo
         }
 
         void GameOver(){
-            string modeHardGame = string.Empty;
+            string difficulty = string.Empty;
             if(user.difficultyHard){
-                modeHardGame = "Hard";
+                difficulty = "Hard";
             }
             if (user.difficultyNormal) {
-                modeHardGame = "Normal";
+                difficulty = "Normal";
             }
-            gameanalyticsController.SendAnalytics("StoryLose", "Balls Capture " + user.ballsCaptured + " Stage2 Difficulty " + modeHardGame);
+            gameanalyticsController.SendAnalytics("StoryLose", "Balls Capture " + user.ballsCaptured + " Stage2 Difficulty " + difficulty);
             publicityController.ShowInterstitial();
             CancelInvoke("CreatorBalls");
             CancelInvoke("CreatorClouds");

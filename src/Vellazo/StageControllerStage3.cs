@@ -89,7 +89,7 @@ namespace Vellazo{
 
 			if(cloudInitialPosition != null){				
 				
-				CloundInitial();
+				CloudInitial();
 				
 			}
 			
@@ -98,7 +98,7 @@ namespace Vellazo{
 			InvokeRepeating("CreatorClouds", timeCloud,timeCloud);			
 		}
 		
-		private void CloundInitial(){	
+		private void CloudInitial(){	
 			
 			GameObject cloud = Instantiate(cloudInitial, cloudInitialPosition.transform.position, Quaternion.identity) as GameObject;		
 			cloudList.Add(cloud);	

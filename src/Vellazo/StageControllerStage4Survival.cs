@@ -83,7 +83,7 @@ namespace Vellazo {
 		void PlayGame(){		  
 			
 			if(cloudInitialPosition!=null){
-				CloundInitial();
+				CloudInitial();
 			}			
 			
 			
@@ -92,9 +92,9 @@ namespace Vellazo {
 			InvokeRepeating ("CreatorClouds", timeCloud, timeCloud);
 		}
 		
-		void CloundInitial(){
-			GameObject cloud1 = Instantiate (cloudInitial, cloudInitialPosition.transform.position, Quaternion.identity)as GameObject;
-			cloudList.Add (cloud1);
+		void CloudInitial(){
+			GameObject cloud = Instantiate (cloudInitial, cloudInitialPosition.transform.position, Quaternion.identity)as GameObject;
+			cloudList.Add (cloud);
 		}
 
 		void Update () {
