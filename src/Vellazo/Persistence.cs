@@ -43,8 +43,7 @@ namespace Vellazo {
 				BinaryFormatter bf = new BinaryFormatter();
 				string fileName = GetFileName(objectName);
 				using (FileStream file = new FileStream(fileName, FileMode.Open)) {
-					object obj = bf.Deserialize(file);
-					return obj;
+					return bf.Deserialize(file);
 				}
 				
 			} catch (Exception e) {

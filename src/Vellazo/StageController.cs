@@ -305,7 +305,7 @@ namespace Vellazo
 			gameOver = true;
 			if(user.ballsCaptured > user.maxBallsCapturedStage1)
 			{
-				user.maxBallsCapturedStage1 = (int)user.ballsCaptured;
+				user.maxBallsCapturedStage1 = user.ballsCaptured;
 			}
 			Persistence.SaveToDisk(user, "User");
 			foreach (GameObject g in ballsList) 

@@ -274,7 +274,7 @@ namespace Vellazo
 			gameOver = true;
 			if(user.ballsCaptured > user.maxBallsCapturedSurvivalStage1)
 			{
-				user.maxBallsCapturedSurvivalStage1 = (int)user.ballsCaptured;
+				user.maxBallsCapturedSurvivalStage1 = user.ballsCaptured;
 				SendCaptureBalls();
 			}
 			Persistence.SaveToDisk(user, "User");

@@ -1,6 +1,5 @@
 using Vellazo;
 using UnityEngine;
-using System;
 using System.Collections.Generic;
 using GooglePlayGames;
 using UnityEngine.SocialPlatforms;
@@ -322,10 +321,8 @@ namespace Vellazo {
 
 			if(((PlayGamesPlatform) Social.Active).IsAuthenticated()){
 				int capturedBalls = (int)user.maxBallsCapturedSurvivalStage4; 
-				string s = "YOUR_LEADERBOARD_ID";
-				Action<bool> emptyCallback = (success) => {};
 				
-				Social.ReportScore(capturedBalls, s, emptyCallback );					
+				Social.ReportScore(capturedBalls, "YOUR_LEADERBOARD_ID", (bool success) => {});					
 			}			
 		}
 		
