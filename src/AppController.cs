@@ -20,16 +20,16 @@ public class AppController : MonoBehaviour
 	private GameanalyticsController gameanalyticsController = new GameanalyticsController();
 	
 	//Singleton
-	private static AppController gameController = null;
+	private static AppController appController = null;
 	public static AppController GetInstance()
 	{ 
-		if(gameController == null)
+		if(appController == null)
 		{
-			GameObject gameControllerObject = new GameObject(gameObjectId);
-			gameController = gameControllerObject.AddComponent<AppController>();
+			GameObject appControllerObject = new GameObject(gameObjectId);
+			appController = appControllerObject.AddComponent<AppController>();
 		}
 
-		return gameController;
+		return appController;
 	}
 
 	void Awake()
